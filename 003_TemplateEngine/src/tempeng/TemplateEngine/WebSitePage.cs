@@ -425,11 +425,11 @@ namespace TemplateEngine
                         if (image != null)
                         {
                             // Setup temporary image forlder
-                            string virtualPath = "~\\" + "tmp";
+                            string virtualPath = "~/" + "tmp";
                             string folderPath = Request.MapPath(virtualPath);
                             // Check new file by data base =====
                             string filepath = image.UniqueID + CurrentRow.ToString();
-                            folderPath += "\\" + filepath;
+                            folderPath += "/" + filepath;
 
                             FileInfo info = new FileInfo(folderPath);
 
@@ -445,7 +445,7 @@ namespace TemplateEngine
                             }
                             // End ==========
 
-                            image.ImageUrl = virtualPath + "\\" + filepath;
+                            image.ImageUrl = virtualPath + "/" + filepath;
                         }
                         break;
                 }

@@ -31,7 +31,7 @@ namespace CtrlCollection
         public string MaxRows
         {
             get { return (String)ViewState["MaxRows"]; }
-            set { ViewState["MaxRows"] = value; }
+            set { ViewState["MaxRows"] = value; ChildControlsCreated = false; }
         }
 
         public string ShowButtonsPanel

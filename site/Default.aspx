@@ -1,0 +1,10 @@
+<%@ Page Language="C#" Inherits="MenuShowEngine.FormsList" %>
+<!DOCTYPE html>
+<html>
+<head>
+    <title>Forms</title>
+</head>
+<body>
+    <%= PrintLinks() %>
+</body>
+</html>
