@@ -23,6 +23,7 @@ start()
     mkdir -p "$RUN"
     mcs -r:Mono.Data.Sqlite -r:System.Data stubs/SqlServerStandIn/TdsServer.cs -out:"$RUN/TdsServer.exe" || return 1
     cat > "$RUN/nginx.conf" <<CONF
+user root;
 worker_processes 1;
 pid $RUN/nginx.pid;
 error_log $RUN/nginx-error.log;

@@ -9,23 +9,27 @@ namespace TemplateEngine.Tests
 {
     public class ControlsTests
     {
+        static string Render(string[] figureAndBorder)
+        {
+            Page page = new Page();
+            DrawLineRectangle figure = new DrawLineRectangle { Type = figureAndBorder[0], BorderStyle = figureAndBorder[1], Width = Unit.Point(90), Height = Unit.Point(30) };
+            figure.BorderWidth = Unit.Point(2);
+            page.Controls.Add(figure);
+            StringWriter html = new StringWriter();
+            if (figure.Controls.Count == 0) figure.RenderControl(new HtmlTextWriter(html));
+            return html.ToString();
+        }
+
         [Theory]
         [InlineData("Line", "Short Dashes", "<hr", "dashed")]
         [InlineData("Rectangle", "Dash Dot Dot", "<div", "dotted")]
         [InlineData("Rectangle", "Double Solid", "<div", "solid")]
         public void DrawLineRectangleRendersItsTypeAndBorder(string type, string borderStyle, string tag, string border)
         {
-            Page page = new Page();
-            DrawLineRectangle figure = new DrawLineRectangle { Type = type, BorderStyle = borderStyle, Width = Unit.Point(90), Height = Unit.Point(30) };
-            figure.BorderWidth = Unit.Point(2);
-            page.Controls.Add(figure);
-            Assert.Empty(figure.Controls);
-            StringWriter html = new StringWriter();
-            figure.RenderControl(new HtmlTextWriter(html));
-
-            Assert.StartsWith(tag, html.ToString());
-            Assert.Contains("border-left:Transparent 2pt " + border + ";", html.ToString());
-            Assert.Equal(type != "Line", html.ToString().Contains("height:30pt;"));
+            string html = Isolated.Run(Render, null, type, borderStyle);
+            Assert.StartsWith(tag, html);
+            Assert.Contains("border-left:Transparent 2pt " + border + ";", html);
+            Assert.Equal(type != "Line", html.Contains("height:30pt;"));
         }
 
         [Fact]

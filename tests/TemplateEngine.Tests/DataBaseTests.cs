@@ -1,5 +1,4 @@
 using System;
-using System.Configuration;
 using System.Data;
 using System.IO;
 using DataBaseEngine;
@@ -18,31 +17,18 @@ namespace TemplateEngine.Tests
             return db;
         }
 
-        public class FactoryProbe : MarshalByRefObject
+        static string CreateConnection(string[] arguments)
         {
-            public string Create()
-            {
-                try { return new DBClassFactory().CreateConnection().GetType().Name; }
-                catch (ApplicationException ex) { return ex.Message; }
-            }
+            try { return new DBClassFactory().CreateConnection().GetType().Name; }
+            catch (ApplicationException ex) { return ex.Message; }
         }
 
-        // The factory in an application domain of its own, whose config file sets DBType
         static string CreateFor(string dbType)
         {
             string config = Path.GetTempFileName();
             File.WriteAllText(config, "<configuration><appSettings><add key=\"DBType\" value=\"" + dbType + "\"/></appSettings></configuration>");
-            AppDomainSetup setup = new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config };
-            AppDomain domain = AppDomain.CreateDomain(dbType, null, setup);
-            try
-            {
-                return ((FactoryProbe)domain.CreateInstanceAndUnwrap(typeof(FactoryProbe).Assembly.FullName, typeof(FactoryProbe).FullName)).Create();
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-                File.Delete(config);
-            }
+            try { return Isolated.Run(CreateConnection, config); }
+            finally { File.Delete(config); }
         }
 
         [Fact]

@@ -106,5 +106,103 @@ namespace TemplateEngine.Tests
             string menu = PostBack("", page, "__EVENTTARGET", Navigation + "GoToMainPage");
             Assert.Contains("./forms/Person/Person.aspx", menu);
         }
+
+        [Fact]
+        public void ContinuousFormClonesThePanelForEachRecord()
+        {
+            string page = Get("forms/PeopleList/PeopleList.aspx");
+            string[] names = { "Alice", "Bob", "Carol" };
+            for (int i = 0; i < 3; i++)
+            {
+                string style = Regex.Match(page, "id=\"ctl00_BodyContent_BodyWebForm" + i + "\" style=\"([^\"]*)\"").Groups[1].Value;
+                Assert.Contains("top:" + 31 * i + "pt;", style);
+                Assert.Equal(i == 2, style.Contains("margin-bottom:6pt;"));
+                Assert.Contains("value=\"" + names[i] + "\" name=\"ctl00$BodyContent$PersonName" + i + "\"", page);
+                Assert.Contains("<span id=\"ctl00_BodyContent_PersonID" + i + "\">" + (i + 1) + "</span>", page);
+            }
+            Assert.DoesNotContain("BodyWebForm3", page);
+            Assert.Contains("GoNext(ctl00_BodyContent_NavigationPanel__PageNumber,3)", page);
+        }
+
+        [Fact]
+        public void GridFormListsTheRecords()
+        {
+            string page = Get("forms/PeopleGrid/PeopleGrid.aspx");
+            Assert.Matches("<tr style=\"background-color:#C0D0E0;\">\\s*<th scope=\"col\">Name</th><th scope=\"col\">Age</th><th scope=\"col\">Active</th>", page);
+            Assert.Contains("<td>Alice</td><td>34</td>", page);
+            Assert.Contains("<td>Carol</td><td>45</td>", page);
+        }
+
+        [Fact]
+        public void LoaderShowsDuringAsyncPostBacks()
+        {
+            string page = Get(Person);
+            Assert.Matches("<div id=\"ctl00_BodyContent_LoaderID\" style=\"[^\"]*background-image:url\\(http://[^)]*/img/loader.gif\\);[^\"]*display:none\"", page);
+            Assert.Contains("add_beginRequest(BeginRequestHandler)", page);
+            Assert.Contains("add_endRequest(EndRequestHandler)", page);
+            Assert.Matches("function BeginRequestHandler\\(sender, args\\)\\s*\\{\\s*var loadr = document.getElementById\\('ctl00_BodyContent_LoaderID'\\);\\s*loadr.style.display = \"block\"", page);
+            Assert.Equal((byte)'G', Client.GetByteArrayAsync(Site + "img/loader.gif").Result[0]);
+        }
+
+        [Fact]
+        public void BackgroundImageFollowsTheWindow()
+        {
+            string page = Get(Person);
+            Assert.Contains("<body id=\"ctl00_body_id\" onload=\"LoadForm()\" onresize=\"ResizeForm()\">", page);
+            Assert.Contains("initDHTMLAPI('ctl00_DIV_BG_IMAGE','ctl00_IMG_BG_IMAGE','center');\nCenterZoomBG();", page);
+            string script = Get(Regex.Match(page, "src=\"/(scripts/[^\"]+)\"").Groups[1].Value);
+            Assert.Contains("function initDHTMLAPI(divId, imgId, pos)", script);
+            Assert.Contains("function CenterZoomBG()", script);
+            Assert.DoesNotContain("expression(", page);
+
+            string ie6 = Get(Person, "Mozilla/4.0 (compatible; MSIE 6.0; Windows NT 5.1)");
+            Assert.Contains("id=\"ctl00_DIV_BG_IMAGE\" style=\"position:absolute; left:0; top:0; width:100%; height: expression(documentElement.clientHeight); overflow:hidden;", ie6);
+        }
+
+        [Fact]
+        public void PageCanOpenOnTheLastRecord()
+        {
+            Assert.Contains("value=\"Carol\"", Get(Person + "?row=last"));
+        }
+
+        [Fact]
+        public void ErrorHunterWritesTheErrorMessage()
+        {
+            string page = Get(Person);
+            Assert.Equal("There is no row at position 98.", PostBack(Person, page, Navigation + "PageNumber", "99").Trim());
+        }
+
+        [Theory]
+        [InlineData("OptionA", "OptionB")]
+        [InlineData("OptionC", "OptionD")]
+        public void CheckingABoxUnchecksTheRestOfItsGroup(string first, string second)
+        {
+            string page = PostBack(Person, Get(Person), "__EVENTTARGET", Field + first, Field + first, first);
+            AssertBox(page, first, true);
+            page = PostBack(Person, page, "__EVENTTARGET", Field + second, Field + second, second);
+            AssertBox(page, first, false);
+            AssertBox(page, second, true);
+        }
+
+        [Fact]
+        public void TabPanelSwitchesViews()
+        {
+            string page = Get(Person);
+            Assert.Contains("The main page", page);
+            page = PostBack(Person, page, Field + "Tabs$ctl01", "Notes");
+            Assert.Contains("The notes page", page);
+            Assert.DoesNotContain("The main page", page);
+            Assert.Matches("value=\"Main\" style=\"background-color:DarkGray;", page);
+            Assert.Matches("value=\"Notes\" style=\"background-color:LightGrey;", page);
+        }
+
+        [Fact]
+        public void ToggleButtonFlipsItsBorder()
+        {
+            string page = PostBack(Person, Get(Person), Field + "Toggle", "Toggle");
+            Assert.Contains("id=\"ctl00_BodyContent_Toggle\" style=\"border-style:Inset;\"", page);
+            page = PostBack(Person, page, Field + "Toggle", "Toggle");
+            Assert.Contains("id=\"ctl00_BodyContent_Toggle\" style=\"border-style:Outset;\"", page);
+        }
     }
 }
