@@ -1,8 +1,8 @@
-using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Net;
 using System.Net.Http;
+using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -25,6 +25,12 @@ namespace TemplateEngine.Tests
             HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Get, Site + path);
             request.Headers.TryAddWithoutValidation("User-Agent", userAgent);
             return Client.SendAsync(request).Result.Content.ReadAsStringAsync().Result;
+        }
+
+        // The file's signature: its bytes 1 to length
+        static string Download(string path, int length)
+        {
+            return Encoding.ASCII.GetString(Client.GetByteArrayAsync(Site + path).Result, 1, length);
         }
 
         static string Attribute(string attributes, string name)
@@ -81,8 +87,7 @@ namespace TemplateEngine.Tests
             Assert.Matches("ColourList\">\\s*<option value=\"Red\">Red</option>\\s*<option value=\"Green\">", page);
 
             string photo = Regex.Match(page, "id=\"ctl00_BodyContent_Photo\" src=\"../../([^\"]+)\"").Groups[1].Value;
-            byte[] image = Client.GetByteArrayAsync(Site + photo).Result;
-            Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, new[] { image[0], image[1], image[2], image[3] });
+            Assert.Equal("PNG", Download(photo, 3));
         }
 
         [Fact]
@@ -93,7 +98,7 @@ namespace TemplateEngine.Tests
             Assert.Matches("Record:<input[^>]*ButtonFirst.*ButtonPrev.*PageNumber.*ButtonNext.*ButtonLast.*ButtonAster.*Of: <span[^>]*>3</span>", page);
             Assert.Contains("GoNext(ctl00_BodyContent_NavigationPanel__PageNumber,3)", page);
             Assert.Contains("function GoNext(control1,maxvalue) { var tmp = control1.value; tmp = Math.abs(tmp); ++tmp; if (tmp > maxvalue)", page);
-            Assert.Equal(new byte[] { 0x89, (byte)'P' }, new ArraySegment<byte>(Client.GetByteArrayAsync(Site + "img/next.png").Result, 0, 2));
+            Assert.Equal("PNG", Download("img/next.png", 3));
 
             string delta = PostBack(Person, page, "__ASYNCPOST", "true", "ctl00$ScriptManager1", Field + "BodyAjaxForm|" + Navigation + "ButtonNext",
                 Navigation + "PageNumber", "2", Navigation + "ButtonNext.x", "3", Navigation + "ButtonNext.y", "4");
@@ -141,7 +146,7 @@ namespace TemplateEngine.Tests
             Assert.Contains("add_beginRequest(BeginRequestHandler)", page);
             Assert.Contains("add_endRequest(EndRequestHandler)", page);
             Assert.Matches("function BeginRequestHandler\\(sender, args\\)\\s*\\{\\s*var loadr = document.getElementById\\('ctl00_BodyContent_LoaderID'\\);\\s*loadr.style.display = \"block\"", page);
-            Assert.Equal((byte)'G', Client.GetByteArrayAsync(Site + "img/loader.gif").Result[0]);
+            Assert.Equal("IF8", Download("img/loader.gif", 3));
         }
 
         [Fact]
