@@ -139,6 +139,29 @@ namespace TemplateEngine.Tests
         }
 
         [Fact]
+        public void ContinuousFormPostBackKeepsTheRowsAndWhatWasPosted()
+        {
+            string path = "forms/PeopleList/PeopleList.aspx";
+            string page = PostBack(path, Get(path), "__EVENTTARGET", Field + "Active1", Field + "Active1", "on", Field + "PersonName1", "Bobby");
+            Assert.Contains("value=\"Alice\" name=\"ctl00$BodyContent$PersonName0\"", page);
+            Assert.Contains("value=\"Bobby\" name=\"ctl00$BodyContent$PersonName1\"", page);
+            Assert.Contains("value=\"Carol\" name=\"ctl00$BodyContent$PersonName2\"", page);
+            AssertBox(page, "Active1", true);
+            Assert.Contains("function LoadForm()", page);
+        }
+
+        [Fact]
+        public void GridFormPostBackGivesBackTheGrid()
+        {
+            string path = "forms/PeopleGrid/PeopleGrid.aspx";
+            string delta = PostBack(path, Get(path), "__ASYNCPOST", "true", "ctl00$ScriptManager1", Field + "BodyAjaxForm|" + Navigation + "ButtonNext",
+                Navigation + "ButtonNext.x", "3", Navigation + "ButtonNext.y", "4");
+            Assert.Matches("\\|updatePanel\\|ctl00_BodyContent_BodyAjaxForm\\|", delta);
+            Assert.Contains("<td>Alice</td><td>34</td>", delta);
+            Assert.Contains("<td>Carol</td><td>45</td>", delta);
+        }
+
+        [Fact]
         public void LoaderShowsDuringAsyncPostBacks()
         {
             string page = Get(Person);

@@ -34,6 +34,7 @@ namespace TemplateEngine
             //---The template forms it's base forms, we need to create a 
             //----count of rows and organize the form
             double iout = 0;
+            baseform.Visible = true;
             for (int i = 0; i < max; i++)
             {
                 Panel panel = new Panel();//---Create new empty template
@@ -90,7 +91,7 @@ namespace TemplateEngine
 
                 iout += baseform.Height.Value;
             }
-            cph.Controls.Remove(baseform);//----Erase a base panel
+            baseform.Visible = false;//----Erase a base panel
 
         }
 
@@ -133,6 +134,7 @@ namespace TemplateEngine
             string content = baseform.Attributes["style"];
             //------Delete old baseform
             baseform.Visible = false;
+            baseform.ID = null;
             //------Create new base form
             baseform = new Panel();
             baseform.ID = Internal.BodyWebFormTag;

@@ -82,6 +82,8 @@ namespace TemplateEngine
         {
             navpanel = (NavigationPanel)Find(this.Page, Internal.NavigationPanelTag);
             CreateLoaderImage();
+            //----Setup countrol such as bg image layout-----
+            SetupTiledImages();
             //--------Application not in PostBack mode--------------
             if (!this.IsPostBack)
             {
@@ -93,8 +95,6 @@ namespace TemplateEngine
                 xmldata = xmlengine.GetXmlData();
                 //-----Setup table name by Xml file-------
                 db.TableName = xmlengine.RecordSet;
-                //----Setup countrol such as bg image layout-----
-                SetupTiledImages();
                 //----Setup Loader image for Ajax requests-----
                 SetupLoaderImage();
                 //----You can difine your own setings for your specific browser,
