@@ -15,6 +15,8 @@ namespace TemplateEngine.Tests
     public class SiteTests
     {
         const string Person = "forms/Person/Person.aspx";
+        const string PeopleList = "forms/PeopleList/PeopleList.aspx";
+        const string PeopleGrid = "forms/PeopleGrid/PeopleGrid.aspx";
         const string Field = "ctl00$BodyContent$";
         const string Navigation = Field + "NavigationPanel_$";
         static readonly string Site = ConfigurationManager.AppSettings["site"];
@@ -115,7 +117,7 @@ namespace TemplateEngine.Tests
         [Fact]
         public void ContinuousFormClonesThePanelForEachRecord()
         {
-            string page = Get("forms/PeopleList/PeopleList.aspx");
+            string page = Get(PeopleList);
             string[] names = { "Alice", "Bob", "Carol" };
             for (int i = 0; i < 3; i++)
             {
@@ -132,7 +134,7 @@ namespace TemplateEngine.Tests
         [Fact]
         public void GridFormListsTheRecords()
         {
-            string page = Get("forms/PeopleGrid/PeopleGrid.aspx");
+            string page = Get(PeopleGrid);
             Assert.Matches("<tr style=\"background-color:#C0D0E0;\">\\s*<th scope=\"col\">Name</th><th scope=\"col\">Age</th><th scope=\"col\">Active</th>", page);
             Assert.Contains("<td>Alice</td><td>34</td>", page);
             Assert.Contains("<td>Carol</td><td>45</td>", page);
@@ -141,8 +143,7 @@ namespace TemplateEngine.Tests
         [Fact]
         public void ContinuousFormPostBackKeepsTheRowsAndWhatWasPosted()
         {
-            string path = "forms/PeopleList/PeopleList.aspx";
-            string page = PostBack(path, Get(path), "__EVENTTARGET", Field + "Active1", Field + "Active1", "on", Field + "PersonName1", "Bobby");
+            string page = PostBack(PeopleList, Get(PeopleList), "__EVENTTARGET", Field + "Active1", Field + "Active1", "on", Field + "PersonName1", "Bobby");
             Assert.Contains("value=\"Alice\" name=\"ctl00$BodyContent$PersonName0\"", page);
             Assert.Contains("value=\"Bobby\" name=\"ctl00$BodyContent$PersonName1\"", page);
             Assert.Contains("value=\"Carol\" name=\"ctl00$BodyContent$PersonName2\"", page);
@@ -153,8 +154,7 @@ namespace TemplateEngine.Tests
         [Fact]
         public void GridFormPostBackGivesBackTheGrid()
         {
-            string path = "forms/PeopleGrid/PeopleGrid.aspx";
-            string delta = PostBack(path, Get(path), "__ASYNCPOST", "true", "ctl00$ScriptManager1", Field + "BodyAjaxForm|" + Navigation + "ButtonNext",
+            string delta = PostBack(PeopleGrid, Get(PeopleGrid), "__ASYNCPOST", "true", "ctl00$ScriptManager1", Field + "BodyAjaxForm|" + Navigation + "ButtonNext",
                 Navigation + "ButtonNext.x", "3", Navigation + "ButtonNext.y", "4");
             Assert.Matches("\\|updatePanel\\|ctl00_BodyContent_BodyAjaxForm\\|", delta);
             Assert.Contains("<td>Alice</td><td>34</td>", delta);
