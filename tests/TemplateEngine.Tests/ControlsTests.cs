@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using CtrlCollection;
@@ -30,6 +31,22 @@ namespace TemplateEngine.Tests
             Assert.StartsWith(tag, html);
             Assert.Contains("border-left:Transparent 2pt " + border + ";", html);
             Assert.Equal(type != "Line", html.Contains("height:30pt;"));
+        }
+
+        static string BuildNavigationPanel(string[] arguments)
+        {
+            Page page = new Page();
+            // Mono's Page keeps IsPostBack in this field: a postback writes no images, so no host is needed
+            typeof(Page).GetField("isPostBack", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(page, true);
+            NavigationPanel panel = new NavigationPanel();
+            page.Controls.Add(panel);
+            return panel.Controls.Count.ToString();
+        }
+
+        [Fact]
+        public void NavigationPanelWithoutScriptManagerIDBuildsNoButtons()
+        {
+            Assert.Equal("0", Isolated.Run(BuildNavigationPanel, null));
         }
 
         [Fact]

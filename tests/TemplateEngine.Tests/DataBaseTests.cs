@@ -45,6 +45,7 @@ namespace TemplateEngine.Tests
         {
             Assert.Equal("Bob", Connect("People").GetField("Name"));
             Assert.Equal("Bob", Connect("SELECT ID, Name FROM People").GetField("Name"));
+            Assert.Equal(54L, Connect("SELECT Age, Age * 2 AS AgeTwice FROM People").GetField("AgeTwice"));
             Assert.Equal(false, Connect("People").GetField("Active"));
             Assert.Equal("Unbound", Connect("").GetField("Name"));
         }

@@ -1,13 +1,12 @@
 using System.Collections.Generic;
 using System.Configuration;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using Xunit;
-
-// The forms share WebSitePage's static connection and settings: one request at a time
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace TemplateEngine.Tests
 {
@@ -90,6 +89,7 @@ namespace TemplateEngine.Tests
 
             string photo = Regex.Match(page, "id=\"ctl00_BodyContent_Photo\" src=\"../../([^\"]+)\"").Groups[1].Value;
             Assert.Equal("PNG", Download(photo, 3));
+            Assert.Contains("value=\"Alice\"", Get(Person + "?from=/"));
         }
 
         [Fact]
@@ -154,11 +154,24 @@ namespace TemplateEngine.Tests
         [Fact]
         public void GridFormPostBackGivesBackTheGrid()
         {
-            string delta = PostBack(PeopleGrid, Get(PeopleGrid), "__ASYNCPOST", "true", "ctl00$ScriptManager1", Field + "BodyAjaxForm|" + Navigation + "ButtonNext",
+            string page = Get(PeopleGrid);
+            Get(Person);
+            string delta = PostBack(PeopleGrid, page, "__ASYNCPOST", "true", "ctl00$ScriptManager1", Field + "BodyAjaxForm|" + Navigation + "ButtonNext",
                 Navigation + "ButtonNext.x", "3", Navigation + "ButtonNext.y", "4");
             Assert.Matches("\\|updatePanel\\|ctl00_BodyContent_BodyAjaxForm\\|", delta);
             Assert.Contains("<td>Alice</td><td>34</td>", delta);
             Assert.Contains("<td>Carol</td><td>45</td>", delta);
+        }
+
+        [Fact]
+        public void FormsKeepTheirOwnRecordsUnderConcurrentRequests()
+        {
+            string[] forms = { Person, PeopleGrid, PeopleList };
+            string[] marks = { "<span id=\"ctl00_BodyContent_PersonID\">1</span>", "<td>Alice</td><td>34</td>", "value=\"Carol\" name=\"ctl00$BodyContent$PersonName2\"" };
+            // A client for each request: each has a connection of its own, so the requests run at once
+            Task<string>[] pages = Enumerable.Range(0, 18).Select(i => new HttpClient().GetStringAsync(Site + forms[i % 3])).ToArray();
+            for (int i = 0; i < pages.Length; i++)
+                Assert.Contains(marks[i % 3], pages[i].Result);
         }
 
         [Fact]
@@ -198,6 +211,7 @@ namespace TemplateEngine.Tests
         {
             string page = Get(Person);
             Assert.Equal("There is no row at position 98.", PostBack(Person, page, Navigation + "PageNumber", "99").Trim());
+            Assert.Equal("The file &#39;/forms/Nope/Nope.aspx&#39; does not exist.", Get("forms/Nope/Nope.aspx").Trim());
         }
 
         [Theory]

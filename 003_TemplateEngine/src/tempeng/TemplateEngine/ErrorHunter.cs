@@ -38,6 +38,7 @@ namespace TemplateEngine
                     exectFlag = false;
                 }
             }
+            else strBuild.Append(exc.Message);
             //---Write all errors that is written in code behind-------
             if (exectFlag)
             {

@@ -19,12 +19,14 @@ namespace TemplateEngine
     public class WebSitePage : System.Web.UI.Page
     {
 
-        //--------Static----------------------
-        //-----The class support only one conection (not reference to share)-----
-        static RequireDB db;
+        //--------Per request---------------
+        //-----Each request has its own conection (not reference to share)-----
+        RequireDB db;
         //--------Our DB connection-----------
-        static ArrayList xmldata;
+        ArrayList xmldata;
         //-------Information by DB-----------
+        DataBaseEngine.XmlEngine xmlengine;
+        //-------The form's settings by Xml file-----------
 
 
         /// <summary>
@@ -84,17 +86,17 @@ namespace TemplateEngine
             CreateLoaderImage();
             //----Setup countrol such as bg image layout-----
             SetupTiledImages();
+            //------Create connection with DB by DBClassFactory--------
+            DataBaseEngine.DBClassFactory factory = new DataBaseEngine.DBClassFactory();
+            db = factory.CreateConnection();
+            //-----Create structure and information base on Xml file-----
+            xmlengine = new DataBaseEngine.XmlEngine();
+            xmldata = xmlengine.GetXmlData();
+            //-----Setup table name by Xml file-------
+            db.TableName = xmlengine.RecordSet;
             //--------Application not in PostBack mode--------------
             if (!this.IsPostBack)
             {
-                //------Create connection with DB by DBClassFactory--------
-                DataBaseEngine.DBClassFactory factory = new DataBaseEngine.DBClassFactory();
-                db = factory.CreateConnection();
-                //-----Create structure and information base on Xml file-----
-                DataBaseEngine.XmlEngine xmlengine = new DataBaseEngine.XmlEngine();
-                xmldata = xmlengine.GetXmlData();
-                //-----Setup table name by Xml file-------
-                db.TableName = xmlengine.RecordSet;
                 //----Setup Loader image for Ajax requests-----
                 SetupLoaderImage();
                 //----You can difine your own setings for your specific browser,
@@ -180,7 +182,6 @@ namespace TemplateEngine
         /// </summary>
         private void DrawForms()
         {
-            DataBaseEngine.XmlEngine xmlengine = new DataBaseEngine.XmlEngine();
             DrawForm draw_form = null;
             //---we are created the form panel if it's "continuous form" or "grid form"
             if (xmlengine.FormType == "1" || xmlengine.FormType == "2")
@@ -212,7 +213,6 @@ namespace TemplateEngine
         /// </summary>
         private void FillForms()
         {
-            DataBaseEngine.XmlEngine xmlengine = new DataBaseEngine.XmlEngine();
             //---we are created the form panel if it's "continuous form" or "grid form"
             if (xmlengine.FormType == "1" || xmlengine.FormType == "2")
             {

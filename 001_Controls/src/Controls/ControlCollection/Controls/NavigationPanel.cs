@@ -154,7 +154,7 @@ namespace CtrlCollection
 
         protected void CreateControlHierarchy()
         {
-            ScriptManager smLooked = (ScriptManager)Find(this.Page, ScriptManagerID);
+            ScriptManager smLooked = Find(this.Page, ScriptManagerID) as ScriptManager;
 
             if (!this.Page.IsPostBack)
             {

@@ -52,7 +52,7 @@ namespace DataBaseEngine
                             DataTable copy = data.Tables[0].Clone();
                             foreach (DataColumn column in copy.Columns)
                             {
-                                if (!fields.Contains(column.ColumnName))
+                                if (!fields.Split(',').Contains(column.ColumnName))
                                 {
                                     data.Tables[0].Columns.Remove(column.ColumnName);
                                 }

@@ -22,7 +22,7 @@ namespace DataBaseEngine
         /// <summary>
         /// Current row position. At moment is 0
         /// </summary>
-        private static int currentRow;
+        private int currentRow;
         public int CurrentRow
         {
             get { return currentRow; }

@@ -10,8 +10,8 @@ namespace DataBaseEngine
     public class XmlEngine
     {
         private string xmlfilename = "settings.xml";
-        private static string strRecordSet = "";
-        private static string strFormType = "";
+        private string strRecordSet = "";
+        private string strFormType = "";
 
         public string RecordSet
         {
@@ -31,8 +31,8 @@ namespace DataBaseEngine
 
         public ArrayList GetXmlData()
         {
-            string elf = HttpContext.Current.Request.Url.AbsoluteUri;
-            elf = elf.Remove(elf.LastIndexOf("/") + 1);
+            string elf = HttpContext.Current.Request.PhysicalPath;
+            elf = elf.Remove(elf.LastIndexOf(System.IO.Path.DirectorySeparatorChar) + 1);
             string xmlfilewithp = elf + xmlfilename;
 
             NameTable nt = new NameTable();
