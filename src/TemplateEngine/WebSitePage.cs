@@ -306,16 +306,16 @@ namespace TemplateEngine
 
                 if (listbox == null) continue;
                 //---create the value list-----
-                if (hash["SorceType"].ToString() == Internal.SourceType.TableOrQuery.ToString("D"))
+                if (hash["SourceType"].ToString() == Internal.SourceType.TableOrQuery.ToString("D"))
                 {
                     string tableorquery = db.GetTableOrQuery(hash["Source"].ToString());
                     listbox.Items.AddRange(Internal.GetValueList(tableorquery));
                 }
-                else if (hash["SorceType"].ToString() == Internal.SourceType.ValueList.ToString("D"))
+                else if (hash["SourceType"].ToString() == Internal.SourceType.ValueList.ToString("D"))
                 {
                     listbox.Items.AddRange(Internal.GetValueList(hash["Source"].ToString()));
                 }
-                else if (hash["SorceType"].ToString() == Internal.SourceType.FieldList.ToString("D"))
+                else if (hash["SourceType"].ToString() == Internal.SourceType.FieldList.ToString("D"))
                 {
                     string fields_name = db.GetFieldList(hash["Source"].ToString());
                     listbox.Items.AddRange(Internal.GetValueList(fields_name));
@@ -339,9 +339,9 @@ namespace TemplateEngine
                     //---It's a list box, we don't need a list box by DB
                     case Internal.ControlType.ListBox: continue;
                     //---Update the text box by a current DB row--------
-                    case Internal.ControlType.TextBox: if (hash["SorceType"] != null &&
-                                                      (hash["SorceType"].ToString() == ((int)Internal.SourceType.NotParsedFunction).ToString()
-                                                      || hash["SorceType"].ToString() == ((int)Internal.SourceType.Formula).ToString()))
+                    case Internal.ControlType.TextBox: if (hash["SourceType"] != null &&
+                                                      (hash["SourceType"].ToString() == ((int)Internal.SourceType.NotParsedFunction).ToString()
+                                                      || hash["SourceType"].ToString() == ((int)Internal.SourceType.Formula).ToString()))
                             continue;
 
                         TextBox txtbox = (TextBox)this.Find(this.Page, hash["ControlName"].ToString() + index);
@@ -353,9 +353,9 @@ namespace TemplateEngine
                         txtbox.Text = retvalue != null ? retvalue.ToString() : "";
                         break;
 
-                    case Internal.ControlType.Label: if (hash["SorceType"] != null &&
-                                                       (hash["SorceType"].ToString() == ((int)Internal.SourceType.NotParsedFunction).ToString()
-                                                       || hash["SorceType"].ToString() == ((int)Internal.SourceType.Formula).ToString()))
+                    case Internal.ControlType.Label: if (hash["SourceType"] != null &&
+                                                       (hash["SourceType"].ToString() == ((int)Internal.SourceType.NotParsedFunction).ToString()
+                                                       || hash["SourceType"].ToString() == ((int)Internal.SourceType.Formula).ToString()))
                             continue;
 
                         Label label = (Label)this.Find(this.Page, hash["ControlName"].ToString() + index);

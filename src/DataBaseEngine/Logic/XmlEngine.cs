@@ -78,7 +78,7 @@ namespace DataBaseEngine
                                 throw new Exception(string.Format("settings.xml file without \"{0}\"!", Field));
                             }
                             CSProperties["Source"] = r.GetAttribute("Source");
-                            CSProperties["SorceType"] = r.GetAttribute("SourceType");
+                            CSProperties["SourceType"] = r.GetAttribute("SourceType");
                             CSProperties["FieldName"] = r.GetAttribute("Name");
 
                             if (CSProperties.Count > 0) ControlStringProperties.Add(CSProperties);
