@@ -80,7 +80,7 @@ namespace TemplateEngine
                     else
                     {
                         UpdatePanel upanel = new UpdatePanel();//----Create new update panel for container.
-                        upanel.ID = !String.IsNullOrEmpty(baseform.Controls[j].ID) ? baseform.Controls[j].ID + i.ToString() : ""; ;//---Replaced ID Name
+                        upanel.ID = !String.IsNullOrEmpty(baseform.Controls[j].ID) ? baseform.Controls[j].ID + i.ToString() : "";//---Replaced ID Name
                         ReplaceAllID(((UpdatePanel)baseform.Controls[j]).ContentTemplateContainer.Controls,
                                                                      upanel.ContentTemplateContainer.Controls,
                                                                      i.ToString());
@@ -100,7 +100,7 @@ namespace TemplateEngine
             for (int i = 0; i < source.Count; i++)
             {
                 dest.Add((Control)CloneObject(source[i]));//-----Only clone method----
-                dest[i].ID = !String.IsNullOrEmpty(source[i].ID) ? source[i].ID + id : ""; ;//---Replaced ID Name
+                dest[i].ID = !String.IsNullOrEmpty(source[i].ID) ? source[i].ID + id : "";//---Replaced ID Name
                 //---It's for correct width---
                 if (source[i] is WebControl)
                     ((WebControl)dest[i]).Attributes["style"] = ((WebControl)source[i]).Attributes["style"];

@@ -34,9 +34,8 @@ namespace TemplateEngine
             return false;
         }
 
-        public static ListItem[] GetValueList(string contenet)
+        public static ListItem[] GetValueList(string content)
         {   //---Split a content of retrun by db to receive list
-            string content = contenet;
             string[] splitChars = content.Split(';');
             ListItem[] listarray = new ListItem[splitChars.Length];
             int i = 0;

@@ -31,9 +31,9 @@ namespace DataBaseEngine
 
         public ArrayList GetXmlData()
         {
-            string elf = HttpContext.Current.Request.PhysicalPath;
-            elf = elf.Remove(elf.LastIndexOf(System.IO.Path.DirectorySeparatorChar) + 1);
-            string xmlfilewithp = elf + xmlfilename;
+            string formFolder = HttpContext.Current.Request.PhysicalPath;
+            formFolder = formFolder.Remove(formFolder.LastIndexOf(System.IO.Path.DirectorySeparatorChar) + 1);
+            string xmlfilewithp = formFolder + xmlfilename;
 
             NameTable nt = new NameTable();
             object Form = nt.Add("Form");
@@ -68,7 +68,7 @@ namespace DataBaseEngine
                             {
                                 throw new Exception(string.Format("settings.xml file without \"{0}\"!", Control));
                             }
-                            CSProperties["ControlType"] = r.GetAttribute("Type"); ;
+                            CSProperties["ControlType"] = r.GetAttribute("Type");
                             CSProperties["ControlName"] = r.GetAttribute("Name");
 
                             if (!r.Read()) break;
