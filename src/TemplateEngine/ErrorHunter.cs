@@ -21,7 +21,7 @@ namespace TemplateEngine
 
         private void ErrorHandler(Object sender, EventArgs e)
         {
-            bool exectFlag = true;
+            bool writeError = true;
             // Get ref to error.
             Exception exc = _application.Server.GetLastError();
 
@@ -35,12 +35,12 @@ namespace TemplateEngine
                 if (exc.InnerException.InnerException != null)
                 {
                     strBuild.AppendFormat(" {0}", exc.InnerException.InnerException.Message);
-                    exectFlag = false;
+                    writeError = false;
                 }
             }
             else strBuild.Append(exc.Message);
             //---Write all errors that is written in code behind-------
-            if (exectFlag)
+            if (writeError)
             {
                 _application.Server.ClearError();//---Clear error----
                 strBuild = strBuild.Replace("\r\n", " ");//----Remove substring for visual erorr--

@@ -91,25 +91,25 @@ namespace CtrlCollection
 
             ClientScriptManager cs = this.Page.ClientScript;
 
-            String closeScriptFirst = "function GoFirst(control1) { document.getElementById('" + btnNextId + "').disabled = ''; control1.value = 1; }";
-            cs.RegisterClientScriptBlock(typeof(Button), "GoFirstScriptFunction", closeScriptFirst, true);
+            String goFirstScript = "function GoFirst(control1) { document.getElementById('" + btnNextId + "').disabled = ''; control1.value = 1; }";
+            cs.RegisterClientScriptBlock(typeof(Button), "GoFirstScriptFunction", goFirstScript, true);
 
-            String closeScriptSecond = "function GoLast(control1,maxvalue) { document.getElementById('" + btnPrevId + "').disabled = ''; control1.value = maxvalue; }";
-            cs.RegisterClientScriptBlock(typeof(Button), "GoLastScriptFunction", closeScriptSecond, true);
+            String goLastScript = "function GoLast(control1,maxvalue) { document.getElementById('" + btnPrevId + "').disabled = ''; control1.value = maxvalue; }";
+            cs.RegisterClientScriptBlock(typeof(Button), "GoLastScriptFunction", goLastScript, true);
 
-            String closeScriptThird = "function GoNext(control1,maxvalue) { var tmp = control1.value; tmp = Math.abs(tmp); ++tmp; if (tmp > maxvalue) { document.getElementById('" + btnNextId
+            String goNextScript = "function GoNext(control1,maxvalue) { var tmp = control1.value; tmp = Math.abs(tmp); ++tmp; if (tmp > maxvalue) { document.getElementById('" + btnNextId
                 + "').disabled = 'disabled'; control1.value = maxvalue; } else { document.getElementById('" + btnNextId
                 + "').disabled = ''; control1.value = tmp; } document.getElementById('" + btnPrevId + "').disabled = ''; }";
-            cs.RegisterClientScriptBlock(typeof(Button), "GoNextScriptFunction", closeScriptThird, true);
+            cs.RegisterClientScriptBlock(typeof(Button), "GoNextScriptFunction", goNextScript, true);
 
-            String closeScriptFour = "function GoPrev(control1) { var tmp = control1.value; tmp = Math.abs(tmp); --tmp; if (tmp < 1) { document.getElementById('" + btnPrevId + "').disabled = 'disabled'; control1.value = 1; } else { document.getElementById('"
+            String goPrevScript = "function GoPrev(control1) { var tmp = control1.value; tmp = Math.abs(tmp); --tmp; if (tmp < 1) { document.getElementById('" + btnPrevId + "').disabled = 'disabled'; control1.value = 1; } else { document.getElementById('"
                 + btnPrevId + "').disabled = ''; control1.value = tmp; } document.getElementById('" + btnNextId + "').disabled = ''; }";
-            cs.RegisterClientScriptBlock(typeof(Button), "GoPrevScriptFunction", closeScriptFour, true);
+            cs.RegisterClientScriptBlock(typeof(Button), "GoPrevScriptFunction", goPrevScript, true);
 
-            String closeScriptFive = "function GoAster(control1,maxvalue) { var tmp = control1.value; tmp = Math.abs(tmp); if (tmp > maxvalue) { document.getElementById('" + btnNextId
+            String goAsterScript = "function GoAster(control1,maxvalue) { var tmp = control1.value; tmp = Math.abs(tmp); if (tmp > maxvalue) { document.getElementById('" + btnNextId
                 + "').disabled = 'disabled'; control1.value = maxvalue; } else if (tmp < 1) { document.getElementById('" + btnPrevId
                 + "').disabled = 'disabled'; control1.value = 1; } else { document.getElementById('" + btnPrevId + "').disabled = ''; document.getElementById('" + btnNextId + "').disabled = ''; control1.value = tmp; } }";
-            cs.RegisterClientScriptBlock(typeof(Button), "GoAsterScriptFunction", closeScriptFive, true);
+            cs.RegisterClientScriptBlock(typeof(Button), "GoAsterScriptFunction", goAsterScript, true);
 
             base.OnPreRender(e);
         }
@@ -189,7 +189,7 @@ namespace CtrlCollection
 
                 if (bShowButtonsPanel) {
 
-                    string impPath = AbsoluteUrl + "img/";
+                    string imgPath = AbsoluteUrl + "img/";
 
                     //create page number entry text box
                     rowIndex = new TextBox();
@@ -201,26 +201,26 @@ namespace CtrlCollection
                     string uid = rowIndex.UniqueID.Replace('$', '_');
 
                     //create "first record" button
-                    ImageButton ButtonForward = new ImageButton();
-                    ButtonForward.ID = "ButtonFirst";
-                    ButtonForward.AlternateText = "|<";
-                    ButtonForward.Attributes.Add("onmousedown", "this.src='" + impPath + "first_push.png'");
-                    ButtonForward.Attributes.Add("onmouseup", "this.src='" + impPath + "first.png'");
-                    ButtonForward.ImageUrl = impPath + "first.png";
+                    ImageButton ButtonFirst = new ImageButton();
+                    ButtonFirst.ID = "ButtonFirst";
+                    ButtonFirst.AlternateText = "|<";
+                    ButtonFirst.Attributes.Add("onmousedown", "this.src='" + imgPath + "first_push.png'");
+                    ButtonFirst.Attributes.Add("onmouseup", "this.src='" + imgPath + "first.png'");
+                    ButtonFirst.ImageUrl = imgPath + "first.png";
 
-                    ButtonForward.OnClientClick = ButtonFirst_Click(uid);
-                    ButtonForward.TabIndex = -1;
+                    ButtonFirst.OnClientClick = ButtonFirst_Click(uid);
+                    ButtonFirst.TabIndex = -1;
 
-                    smLooked.RegisterAsyncPostBackControl(ButtonForward);
+                    smLooked.RegisterAsyncPostBackControl(ButtonFirst);
 
                     //create "previous record" button
                     ButtonPrev = new ImageButton();
                     ButtonPrev.ID = "ButtonPrev";
                     ButtonPrev.Attributes.Add("disabled", "disabled");
                     ButtonPrev.AlternateText = "<";
-                    ButtonPrev.Attributes.Add("onmousedown", "this.src='" + impPath + "prev_push.png'");
-                    ButtonPrev.Attributes.Add("onmouseup", "this.src='" + impPath + "prev.png'");
-                    ButtonPrev.ImageUrl = impPath + "prev.png";
+                    ButtonPrev.Attributes.Add("onmousedown", "this.src='" + imgPath + "prev_push.png'");
+                    ButtonPrev.Attributes.Add("onmouseup", "this.src='" + imgPath + "prev.png'");
+                    ButtonPrev.ImageUrl = imgPath + "prev.png";
 
                     ButtonPrev.OnClientClick = ButtonPrev_Click(uid);
                     ButtonPrev.TabIndex = -1;
@@ -228,25 +228,25 @@ namespace CtrlCollection
                     smLooked.RegisterAsyncPostBackControl(ButtonPrev);
 
                     //create "last record" button
-                    ImageButton ButtonBack = new ImageButton();
-                    ButtonBack.ID = "ButtonLast";
-                    ButtonBack.AlternateText = ">|";
-                    ButtonBack.Attributes.Add("onmousedown", "this.src='" + impPath + "last_push.png'");
-                    ButtonBack.Attributes.Add("onmouseup", "this.src='" + impPath + "last.png'");
-                    ButtonBack.ImageUrl = impPath + "last.png";
+                    ImageButton ButtonLast = new ImageButton();
+                    ButtonLast.ID = "ButtonLast";
+                    ButtonLast.AlternateText = ">|";
+                    ButtonLast.Attributes.Add("onmousedown", "this.src='" + imgPath + "last_push.png'");
+                    ButtonLast.Attributes.Add("onmouseup", "this.src='" + imgPath + "last.png'");
+                    ButtonLast.ImageUrl = imgPath + "last.png";
 
-                    ButtonBack.OnClientClick = ButtonLast_Click(uid);
-                    ButtonBack.TabIndex = -1;
+                    ButtonLast.OnClientClick = ButtonLast_Click(uid);
+                    ButtonLast.TabIndex = -1;
 
-                    smLooked.RegisterAsyncPostBackControl(ButtonBack);
+                    smLooked.RegisterAsyncPostBackControl(ButtonLast);
 
                     //create "next record" button
                     ButtonNext = new ImageButton();
                     ButtonNext.ID = "ButtonNext";
                     ButtonNext.AlternateText = ">";
-                    ButtonNext.Attributes.Add("onmousedown", "this.src='" + impPath + "next_push.png'");
-                    ButtonNext.Attributes.Add("onmouseup", "this.src='" + impPath + "next.png'");
-                    ButtonNext.ImageUrl = impPath + "next.png";
+                    ButtonNext.Attributes.Add("onmousedown", "this.src='" + imgPath + "next_push.png'");
+                    ButtonNext.Attributes.Add("onmouseup", "this.src='" + imgPath + "next.png'");
+                    ButtonNext.ImageUrl = imgPath + "next.png";
 
                     ButtonNext.OnClientClick = ButtonNext_Click(uid);
                     ButtonNext.TabIndex = -1;
@@ -257,9 +257,9 @@ namespace CtrlCollection
                     ImageButton ButtonAster = new ImageButton();
                     ButtonAster.ID = "ButtonAster";
                     ButtonAster.AlternateText = ">*";
-                    ButtonAster.Attributes.Add("onmousedown", "this.src='" + impPath + "aster_push.png'");
-                    ButtonAster.Attributes.Add("onmouseup", "this.src='" + impPath + "aster.png'");
-                    ButtonAster.ImageUrl = impPath + "aster.png";
+                    ButtonAster.Attributes.Add("onmousedown", "this.src='" + imgPath + "aster_push.png'");
+                    ButtonAster.Attributes.Add("onmouseup", "this.src='" + imgPath + "aster.png'");
+                    ButtonAster.ImageUrl = imgPath + "aster.png";
 
                     ButtonAster.OnClientClick = ButtonAster_Click(uid);
                     ButtonAster.TabIndex = -1;
@@ -276,11 +276,11 @@ namespace CtrlCollection
 
                     this.Controls.Remove(rowIndex);
                     this.Controls.Add(new LiteralControl("Record:"));
-                    this.Controls.Add(ButtonForward);
+                    this.Controls.Add(ButtonFirst);
                     this.Controls.Add(ButtonPrev);
                     this.Controls.Add(rowIndex);
                     this.Controls.Add(ButtonNext);
-                    this.Controls.Add(ButtonBack);
+                    this.Controls.Add(ButtonLast);
                     this.Controls.Add(ButtonAster);
 
                     this.Controls.Add(new LiteralControl(" Of: "));
